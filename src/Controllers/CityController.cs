@@ -1,6 +1,5 @@
 using Talrolor.Classes;
 using Talrolor.Classes.models;
-using RouterApp.Classes;
 using System;
 using System.Collections.Generic;
 using System.Data.OleDb;

@@ -1,7 +1,6 @@
 using Talrolor.Controllers;
 using Talrolor.UserControls.ABMS;
 using Talrolor.ViewModels.Ambs;
-using RouterApp.Classes.Ambs;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -326,8 +326,8 @@ namespace Talrolor.ViewModels {
 				// CP1252 encoding is used so that the Spanish accented labels such as "Categoría"
 				// render.
 				BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
-				Font boldU = new Font(bf, Height1 * 2, Font.BOLD, BaseColor.LIGHT_GRAY);
-				Font bolded = new Font(bf, Height1, Font.BOLD, BaseColor.LIGHT_GRAY);
+				Font boldU = new Font(bf, Height1 * 2, Font.BOLD, BaseColor.LightGray);
+				Font bolded = new Font(bf, Height1, Font.BOLD, BaseColor.LightGray);
 				Font normal = new Font(bf, Height1, Font.NORMAL);
 				Font small = new Font(bf, Height1 - 2, Font.NORMAL);
 
@@ -417,7 +417,7 @@ namespace Talrolor.ViewModels {
 				doc.Add(pdftable);
 
 				doc.Close();
-				Process.Start(output);
+				Process.Start(new ProcessStartInfo(output) { UseShellExecute = true });
 			}
 
 		}
@@ -447,7 +447,7 @@ namespace Talrolor.ViewModels {
 
 				newTable.AddCell(new PdfPCell(logo) { Border = 0, Colspan = columns });
 				BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
-				Font bolded = new Font(bf, Height, Font.BOLD,BaseColor.BLUE);
+				Font bolded = new Font(bf, Height, Font.BOLD,BaseColor.Blue);
 				Font normal = new Font(bf, Height, Font.NORMAL);
 				Font small = new Font(bf, Height - 2, Font.NORMAL);
 				bool IS_FIRST_RUN = true;
@@ -470,13 +470,13 @@ namespace Talrolor.ViewModels {
 						PdfPCell Puesto = new PdfPCell(new Phrase(new Chunk("Listado Primeras Posiciones", bolded))) { Border = 0, Colspan = columns };
 						Puesto.HorizontalAlignment = 1;
 						newTable.AddCell(Puesto);
-						PdfPCell cate = new PdfPCell(new Phrase(todos[i].Descripcion)) { BorderColor = BaseColor.GRAY, Border = 2, Colspan = columns };
+						PdfPCell cate = new PdfPCell(new Phrase(todos[i].Descripcion)) { BorderColor = BaseColor.Gray, Border = 2, Colspan = columns };
 						cate.HorizontalAlignment = 1;
 						newTable.AddCell(cate);
 
-						PdfPCell titulo1 = new PdfPCell(new Phrase(new Chunk("Masculino", bolded))) { BorderColor = BaseColor.GRAY, Border = 1, Colspan = columns / 2 };
+						PdfPCell titulo1 = new PdfPCell(new Phrase(new Chunk("Masculino", bolded))) { BorderColor = BaseColor.Gray, Border = 1, Colspan = columns / 2 };
 						newTable.AddCell(titulo1);
-						PdfPCell titulo2 = new PdfPCell(new Phrase(new Chunk("Femenino", bolded))) { BorderColor = BaseColor.GRAY, Border = 1, Colspan = columns / 2 };
+						PdfPCell titulo2 = new PdfPCell(new Phrase(new Chunk("Femenino", bolded))) { BorderColor = BaseColor.Gray, Border = 1, Colspan = columns / 2 };
 						newTable.AddCell(titulo2);
 
 						for(int j = 0; j < todos[i].Inner.Count; j++) {
@@ -543,7 +543,7 @@ namespace Talrolor.ViewModels {
 				}
 				doc.Add(newTable);
 				doc.Close();
-				Process.Start(output);
+				Process.Start(new ProcessStartInfo(output) { UseShellExecute = true });
 			}
 		}
 
