@@ -105,15 +105,15 @@ namespace Talrolor.Classes.models
         }
 
         /// <summary>
-        /// Subtracts the birth year from the current year, minus one if today's day-of-year is
-        /// before the birth day-of-year. For example, born on day 200 of 1990 and checked on day
-        /// 150 of 2024 gives 34 - 1 = 33.
+        /// Subtracts the birth year from the current year, minus one if this year's birthday has
+        /// not come yet. For example, born on 19/07/1990 and checked on 29/05/2024 gives 34 - 1 =
+        /// 33.
         /// </summary>
         public static int CalculateAge(DateTime dateOfBirth)
         {
             int age = 0;
             age = DateTime.Now.Year - dateOfBirth.Year;
-            if (DateTime.Now.DayOfYear < dateOfBirth.DayOfYear)
+            if (DateTime.Now.Date < dateOfBirth.Date.AddYears(age))
                 age = age - 1;
 
             return age;
