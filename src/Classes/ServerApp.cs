@@ -158,6 +158,18 @@ namespace Talrolor.Classes
                             toReturn.errorMessage = "No existe el objecto persona";
                         }
                         break;
+                    case Routes.personas_delete:
+                        Person personad = parameters[0] as Person;
+                        if (personad != null)
+                        {
+                            BaseController.Delete(PersonController.NombreDeTablaEnDB, PersonController.Dic[PersonController.Campos.ID], personad.ID);
+                        }
+                        else
+                        {
+                            toReturn.isError = true;
+                            toReturn.errorMessage = "No existe el objecto persona";
+                        }
+                        break;
                     case Routes.Eventos_save:
                         Evento evento = parameters[0] as Evento;
                         if (evento != null)
@@ -402,9 +414,9 @@ namespace Talrolor.Classes
                             {
                                 kmf = listkm[0];
                             }
-                            // The bib and category come straight from the sheet and the event
-                            // counter is not moved, so bibs given out later can clash with
-                            // imported ones.
+                            // The bib and category come straight from the sheet; the event counter
+                            // is moved past the highest bib, so bibs given out later do not clash.
+                            if (o[i].numero >= eventfExcel.CurrentNumero) eventfExcel.CurrentNumero = o[i].numero + 1;
                             Talrolor.Controllers.EventoNumerosController.Save(new EventoNumero()
                             {
                                 FK_Evento = eventfExcel.ID,
@@ -419,6 +431,7 @@ namespace Talrolor.Classes
                                     importing_plusrow(this,EventArgs.Empty);
                                 }
                         }
+                        Talrolor.Controllers.EventoController.Update(eventfExcel);
                         break;
                     case Routes.GetRunnerToShow:
                         int evtid = (int)parameters[0];
@@ -543,6 +556,15 @@ namespace Talrolor.Classes
                             // Only the event row is deleted here; its distances and registrations
                             // are not touched by this route.
                             BaseController.Delete(EventoController.NombreDeTablaEnDB, "ID", rwrap5.Evento.ID);
+                        }
+                        break;
+                    case Routes.Evento_done:
+                        EventoWrapper rwrap6 = parameters[0] as EventoWrapper;
+                        if (rwrap6 != null)
+                        {
+                            // A closed event leaves the open list.
+                            rwrap6.Evento.Abierto = false;
+                            EventoController.Update(rwrap6.Evento);
                         }
                         break;
                     default:

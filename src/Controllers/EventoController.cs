@@ -98,14 +98,6 @@ namespace Talrolor.Controllers
                 int.TryParse(dr["cod"].ToString(), out i);
                 c.CodigoPostal = i;
             }
-            if (dr["C.ID"].ToString() != null)
-            {
-                int i = 0;
-                int.TryParse(dr["C.ID"].ToString(), out i);
-                // This value is written to CodigoPostal as well, so it replaces the one read from
-                // "cod" just above.
-                c.CodigoPostal = i;
-            }
             if (dr["cod_descripcion"].ToString() != null)
             {
                 c.Nombre = dr["cod_descripcion"].ToString();

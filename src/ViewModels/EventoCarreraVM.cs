@@ -228,14 +228,14 @@ namespace Talrolor.ViewModels {
 		/// category.
 		/// </summary>
 		private void FromNumerosToSubLists() {
-			bool doubly = false;
+			List<TabInfo> doubly = new List<TabInfo>();
 			for(int i = 0; i < subTabs.Count; i++) {
 				subTabs[i].cleanPuestos();
-				// Only the first sub-tab that has a linked General tab clears that linked tab's
-				// podium. The flag stays set for the rest of the loop.
-				if(subTabs[i].linked != null && doubly == false) {
+				// Each distance's linked General tab is cleared once, by the first of its
+				// sub-tabs, before any of them fills it.
+				if(subTabs[i].linked != null && !doubly.Contains(subTabs[i].linked)) {
 					subTabs[i].linked.cleanPuestos();
-					doubly = true;
+					doubly.Add(subTabs[i].linked);
 				}
 				for(int j = 0; j < Numeros.Count; j++) {
 					if(i == 0) subTabs[i].Numeros.Add(Numeros[j]);

@@ -114,9 +114,9 @@ namespace Talrolor.ViewModels
         {
             get
             {
-                // The command builds a thread but never starts it, so doneEventInDB does not run.
                 if (_DoneCmd == null) _DoneCmd = new CommandHandler(() => {
                     Thread _trd = new Thread(doneEventInDB);
+                    _trd.Start();
                 });
                 return _DoneCmd;
             }

@@ -24,7 +24,7 @@ namespace Talrolor.Tests
             Assert.Equal("05/03/2026", e.Evento.FechaStr);
             Assert.Equal("Club", e.Evento.Origen);
             Assert.Equal(1, e.Evento.CurrentNumero);
-            Assert.Equal("Rosario", e.City.Nombre);
+            Assert.Equal("Rosario 2000", e.City.Codigo_Nombre);
             Assert.Equal("Santa Fe", e.City.Provincia);
         }
 
@@ -37,6 +37,7 @@ namespace Talrolor.Tests
             AgregarDistancia(otro, 21);
             ServerResponse r = Route(Routes.Eventos_getDetails, evento);
             Assert.Equal(evento, ((EventoWrapper)r.items[0]).Evento.ID);
+            Assert.Equal("Rosario 2000", ((EventoWrapper)r.items[0]).City.Codigo_Nombre);
             EventoKms km = Assert.Single((List<EventoKms>)r.items[1]);
             Assert.Equal(10, km.KM);
         }
@@ -94,6 +95,16 @@ namespace Talrolor.Tests
             Assert.Equal(2, fin.KmStatus);
             Assert.InRange(fin.FechaFin, fin.FechaInicio, DateTime.Now);
             Assert.Equal(TimeSpan.Parse((fin.FechaFin - fin.FechaInicio).ToString(@"hh\:mm\:ss")), fin.Tiempo);
+        }
+
+        [Fact]
+        public void CerrarEventoLoSacaDeLosAbiertos()
+        {
+            CrearEvento("Sigue");
+            CrearEvento("Terminada");
+            var abiertos = (List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0];
+            Route(Routes.Evento_done, abiertos.Find(e => e.Evento.Descripcion == "Terminada"));
+            Assert.Equal("Sigue", Assert.Single((List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0]).Evento.Descripcion);
         }
 
         [Fact]

@@ -79,5 +79,15 @@ namespace Talrolor.Tests
             Assert.Equal(0, inscriptos[1].EventoNumero.FK_Equipo);
             Assert.Equal(new DateTime(1995, 3, 5), inscriptos[0].Person.Nacimiento);
         }
+
+        [Fact]
+        public void DorsalesAManoSiguenDespuesDeLosImportados()
+        {
+            Route(Routes.ExcelToDb, new ExcelHandler().ToDb(Planilla()), new Evento { Descripcion = "Importada", Abierto = true });
+            int evento = Assert.Single((List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0]).Evento.ID;
+            EventoKms km = ((List<EventoKms>)Route(Routes.Eventos_getDetails, evento).items[1])[0];
+            Assert.False(Inscribir(evento, CrearPersona(1, "Nuevo, Corredor"), km).isError);
+            Assert.Equal(104, Inscriptos(evento).Max(n => n.EventoNumero.Numero));
+        }
     }
 }

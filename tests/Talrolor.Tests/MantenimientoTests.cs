@@ -46,6 +46,19 @@ namespace Talrolor.Tests
         }
 
         [Fact]
+        public void CorredorSeBorra()
+        {
+            CrearPersona(1, "Pérez, Juan");
+            Person ana = CrearPersona(2, "Gómez, Ana", "F");
+            Assert.False(Route(Routes.personas_delete, ana).isError);
+            Assert.Equal(1, ((Person)Assert.Single(Pagina(Routes.personas_getAll, 1, 50, "", out _))).NroDoc);
+
+            ServerResponse sinPersona = Route(Routes.personas_delete, "no es persona");
+            Assert.True(sinPersona.isError);
+            Assert.Equal("No existe el objecto persona", sinPersona.errorMessage);
+        }
+
+        [Fact]
         public void CiudadesSeBuscanYPaginanYVienenConLasCategorias()
         {
             City rosario = (City)Assert.Single(Pagina(Routes.ciuades_getAll, 1, 50, "Rosa", out _));

@@ -261,12 +261,28 @@ namespace Talrolor.ViewModels.Ambs
                 if (_DeleteCmd == null)
                     _DeleteCmd = new CommandHandler(() =>
                     {
-
-                        MessageBox.Show("Delete");
+                        DeleteIt();
                     });
 
                 return _DeleteCmd;
             }
+        }
+
+        /// <summary>
+        /// Sends CurrentItem to the delete route and reloads the list.
+        /// </summary>
+        void DeleteIt()
+        {
+            ServerResponse response = app.Route(data.route_delete,
+                new List<object>() { CurrentItem }, 1, 50, "");
+
+            if (response.isError)
+            {
+                MessageBox.Show(response.errorMessage);
+                return;
+            }
+
+            GetAll();
         }
 
         private ICommand _NewCmd;
