@@ -16,7 +16,7 @@ namespace System.Data.OleDb
     /// Opens the connection string's Data Source as a SQLite database, without pooling; a file
     /// that does not exist is created from the .sql file of the same name beside it.
     /// </summary>
-    public class OleDbConnection : IDisposable
+    public class OleDbConnection
     {
         private readonly string archivo;
         internal SqliteConnection sqlite;
@@ -43,11 +43,6 @@ namespace System.Data.OleDb
                 esquema.ExecuteNonQuery();
             }
         }
-
-        public void Dispose()
-        {
-            sqlite?.Dispose();
-        }
     }
 
     public class OleDbParameterCollection
@@ -63,7 +58,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         private readonly string sql;
         private readonly OleDbConnection conexion;
@@ -112,10 +107,6 @@ namespace System.Data.OleDb
         {
             using SqliteCommand comando = Preparar();
             return comando.ExecuteScalar();
-        }
-
-        public void Dispose()
-        {
         }
     }
 
