@@ -39,9 +39,9 @@ namespace Talrolor.Tests
             return server.Route(route, new List<object>(parametros));
         }
 
-        protected int CrearEvento(string descripcion = "Maratón", int codigoPostal = 2000)
+        protected int CrearEvento(string descripcion = "Maratón")
         {
-            Route(Routes.Eventos_save, new Evento { Descripcion = descripcion, Fecha = new DateTime(2026, 3, 5), CodigoPostal = codigoPostal, Abierto = true });
+            Route(Routes.Eventos_save, new Evento { Descripcion = descripcion, Fecha = new DateTime(2026, 3, 5), CodigoPostal = 2000, Abierto = true });
             return ((List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0]).Find(e => e.Evento.Descripcion == descripcion).Evento.ID;
         }
 
