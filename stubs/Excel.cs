@@ -128,9 +128,12 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// The cell as Excel displays it, through its number format.
+        /// The cell as Excel displays it, through its number format; a date with the built-in
+        /// short-date format (14) in the current culture's short-date pattern, as Excel does.
         /// </summary>
-        public string Text => Celda.GetFormattedString();
+        public string Text => Celda.Value.IsDateTime && Celda.Style.NumberFormat.NumberFormatId == 14
+            ? Celda.Value.GetDateTime().ToString("d", System.Globalization.CultureInfo.CurrentCulture)
+            : Celda.GetFormattedString();
 
         public int Row => Celda.Address.RowNumber;
 

@@ -102,12 +102,6 @@ namespace System.Data.OleDb
             using SqliteCommand comando = Preparar();
             return comando.ExecuteNonQuery();
         }
-
-        public object ExecuteScalar()
-        {
-            using SqliteCommand comando = Preparar();
-            return comando.ExecuteScalar();
-        }
     }
 
     /// <summary>

@@ -41,7 +41,6 @@ namespace Talrolor.Tests
                     hoja.Cell(fila, 6).Value = (string)f[5];
                     hoja.Cell(fila, 7).Value = (int)f[6];
                     hoja.Cell(fila, 8).Value = (DateTime)f[7];
-                    hoja.Cell(fila, 8).Style.NumberFormat.Format = "dd/mm/yyyy";
                     hoja.Cell(fila, 12).Value = "341-" + fila;
                     hoja.Cell(fila, 14).Value = "Rosario";
                     hoja.Cell(fila, 15).Value = (string)f[8];
