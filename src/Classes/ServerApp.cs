@@ -73,7 +73,8 @@ namespace Talrolor.Classes
         /// <summary>
         /// Runs one route. parameters is read by position and cast inside each case, so a caller
         /// must pass them in the order and types that case expects. Any exception is caught and
-        /// reported as ok = false, which drops the error text and leaves earlier items in place.
+        /// reported as ok = false and isError, with its text in errorMessage; earlier items and
+        /// rows already saved stay.
         /// </summary>
         public Useful.Lib.Classes.ServerResponse Route(Routes route, List<object> parameters, int page = 1, int pageSize = 50, string searchString = "")
         {
@@ -572,9 +573,11 @@ namespace Talrolor.Classes
                 }
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 toReturn.ok = false;
+                toReturn.isError = true;
+                toReturn.errorMessage = e.Message;
             }
             return toReturn;
         }

@@ -116,9 +116,8 @@ namespace Talrolor.Controllers
             var compactsession = new List<Category>();
             var sessions = new List<Category>();
 
-            // The values list holds only Descripcion, and item.ID is not passed, so which row is
-            // matched is left to BaseController.
-            var restemp = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>() { item.Description });
+            // The values list holds only Descripcion; the row is matched by item.ID.
+            var restemp = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>() { item.Description }, item.ID);
 
             sessions = restemp.items.Cast<Category>().ToList();
 

@@ -88,6 +88,10 @@ namespace Talrolor.Controllers
 #pragma warning restore CS0168 // The variable 'e' is declared but never used
             {
             }
+            // Fecha_Inicio holds FechaInicio's ToString text, so it is read back in the same
+            // regional format; an empty or unparseable value leaves the default.
+            DateTime fechaInicio;
+            if (DateTime.TryParse(dr[Dic[Campos.Fecha_Inicio]].ToString(), out fechaInicio)) item.FechaInicio = fechaInicio;
 
             // Any of the city columns may be empty after the left join; TryParse then leaves the
             // code at 0.
@@ -120,8 +124,8 @@ namespace Talrolor.Controllers
         public static object ConvertirDeReaderAClase(object reader)
         {
             // Reads one row of the Evento table alone. ID, CodigoPostal and CurrentNumero must be
-            // integers and Abierto a boolean string, or the parse throws; the two dates may be
-            // empty or invalid and are then skipped.
+            // integers and Abierto a boolean string, or the parse throws; the dates may be empty
+            // or invalid and are then skipped.
             var item = new Evento();
             
             var dr = reader as OleDbDataReader;
@@ -149,6 +153,10 @@ namespace Talrolor.Controllers
 #pragma warning restore CS0168 // The variable 'e' is declared but never used
             {
             }
+            // Fecha_Inicio holds FechaInicio's ToString text, so it is read back in the same
+            // regional format; an empty or unparseable value leaves the default.
+            DateTime fechaInicio;
+            if (DateTime.TryParse(dr[Dic[Campos.Fecha_Inicio]].ToString(), out fechaInicio)) item.FechaInicio = fechaInicio;
             item.Descripcion = dr[Dic[Campos.Descripcion]].ToString();
             item.CodigoPostal = int.Parse(dr[Dic[Campos.CodigoPostal]].ToString());
             item.CurrentNumero = int.Parse(dr[Dic[Campos.CurrentNumero]].ToString());

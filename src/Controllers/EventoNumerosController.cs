@@ -246,10 +246,8 @@ namespace Talrolor.Controllers
                 k.ID = int.Parse(_reader["K.ID"].ToString());
                 k.KM = (int.Parse(_reader["K.KM"].ToString()));
 
-                // This reads the unprefixed "Tiempo" column, not "K.Tiempo". When both N and K
-                // carry a Tiempo column, the value taken depends on how the provider resolves the
-                // name.
-                var srp = _reader["Tiempo"].ToString().Split(' ');
+                // N and K both carry a Tiempo column, so the distance's is read as "K.Tiempo".
+                var srp = _reader["K.Tiempo"].ToString().Split(' ');
                 k.Tiempo = TimeSpan.Parse(srp[1]);
             }
             catch (Exception e)

@@ -47,6 +47,7 @@ namespace Talrolor.Tests
             Assert.Equal("30 a 39", n.Categoria.Description);
             Assert.Equal(km.ID, n.Distancia.ID);
             Assert.Equal(21, n.Distancia.KM);
+            Assert.Equal(TimeSpan.Parse("01:30:00"), n.Distancia.Tiempo);
             Assert.Equal("Los Rápidos", n.Equipo.Descripcion);
         }
 

@@ -101,10 +101,12 @@ namespace Talrolor.Tests
         public void CerrarEventoLoSacaDeLosAbiertos()
         {
             CrearEvento("Sigue");
-            CrearEvento("Terminada");
+            Route(Routes.Eventos_save, new Evento { Descripcion = "Terminada", FechaInicio = new DateTime(2026, 3, 5, 8, 0, 0), Abierto = true });
             var abiertos = (List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0];
-            Route(Routes.Evento_done, abiertos.Find(e => e.Evento.Descripcion == "Terminada"));
+            EventoWrapper terminada = abiertos.Find(e => e.Evento.Descripcion == "Terminada");
+            Route(Routes.Evento_done, terminada);
             Assert.Equal("Sigue", Assert.Single((List<EventoWrapper>)Route(Routes.Eventos_getOpen).items[0]).Evento.Descripcion);
+            Assert.Equal(new DateTime(2026, 3, 5, 8, 0, 0), Talrolor.Controllers.EventoController.GetONe(terminada.Evento.ID.ToString())[0].FechaInicio);
         }
 
         [Fact]

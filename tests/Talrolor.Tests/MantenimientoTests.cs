@@ -71,6 +71,9 @@ namespace Talrolor.Tests
             ServerResponse todo = Route(Routes.ciuades_getAll_All);
             Assert.Equal(11, ((List<City>)todo.items[0]).Count);
             Assert.Equal(new[] { "Hasta 29", "30 a 39", "40 a 49", "50 a 59", "60 y más" }, ((List<Category>)todo.items[1]).Select(c => c.Description));
+
+            Talrolor.Controllers.CategoryController.Update(new Category { ID = 5, Description = "60 o más" });
+            Assert.Equal(new[] { "Hasta 29", "30 a 39", "40 a 49", "50 a 59", "60 o más" }, ((List<Category>)Route(Routes.ciuades_getAll_All).items[1]).Select(c => c.Description));
         }
     }
 }

@@ -76,8 +76,15 @@ namespace Talrolor.Classes.models
         public int KmStatus
         {
             get { return _KmStatus; }
+            // The status text, the buttons and the times shown derive from KmStatus, so they are
+            // notified with it.
             set { _KmStatus = value;
-                OnPropertyChanged("KmStatus"); }
+                OnPropertyChanged("KmStatus");
+                OnPropertyChanged("KmStatusStr");
+                OnPropertyChanged("canStart");
+                OnPropertyChanged("canFinish");
+                OnPropertyChanged("canShowInicio");
+                OnPropertyChanged("canShowFin"); }
         }
 
         /// <summary>

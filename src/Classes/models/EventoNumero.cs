@@ -86,14 +86,14 @@ namespace Talrolor.Classes.models
         public int Pos
         {
             get { return _Pos; }
-            set { _Pos = value; OnPropertyChanged("Pos"); }
+            set { _Pos = value; OnPropertyChanged("Pos"); OnPropertyChanged("PosStr"); }
         }
 
         private int _PosGen;
         public int PosGen
         {
             get { return _PosGen; }
-            set { _PosGen = value; OnPropertyChanged("PosGen"); }
+            set { _PosGen = value; OnPropertyChanged("PosGen"); OnPropertyChanged("PosGenStr"); }
         }
 
         private int _FK_Equipo;
