@@ -230,6 +230,7 @@ namespace Talrolor.ViewModels {
 		private void FromNumerosToSubLists() {
 			List<TabInfo> doubly = new List<TabInfo>();
 			for(int i = 0; i < subTabs.Count; i++) {
+				subTabs[i].Numeros.Clear();
 				subTabs[i].cleanPuestos();
 				// Each distance's linked General tab is cleared once, by the first of its
 				// sub-tabs, before any of them fills it.
@@ -310,7 +311,7 @@ namespace Talrolor.ViewModels {
 			if(dlg.ShowDialog() == true) {
 				output = dlg.FileName;
 				Document doc = new Document(PageSize.A4, 0, 0, 0, 0);
-				try { PdfWriter.GetInstance(doc, new FileStream(output, FileMode.Create)); } catch(Exception e) { MessageBox.Show(e.Message); }
+				try { PdfWriter.GetInstance(doc, new FileStream(output, FileMode.Create)); } catch(Exception e) { MessageBox.Show(e.Message); return; }
 				doc.AddAuthor("TALROLOR");
 				doc.AddCreator("Talrolor");
 				doc.AddKeywords("");
@@ -431,7 +432,7 @@ namespace Talrolor.ViewModels {
 			if(dlg.ShowDialog() == true) {
 				output = dlg.FileName;
 				Document doc = new Document(PageSize.A4, 0, 0, 0, 0);
-				try { PdfWriter.GetInstance(doc, new FileStream(output, FileMode.Create)); } catch(Exception e) { MessageBox.Show(e.Message); }
+				try { PdfWriter.GetInstance(doc, new FileStream(output, FileMode.Create)); } catch(Exception e) { MessageBox.Show(e.Message); return; }
 				doc.AddAuthor("TALROLOR");
 				doc.AddCreator("Talrolor");
 				doc.AddKeywords("");
@@ -577,9 +578,11 @@ namespace Talrolor.ViewModels {
 		/// Replaces the shown distances with the server list. The tab tree (General, one tab per
 		/// distance, and per-category sub-tabs) is built only on the first call. Later calls only
 		/// empty the sub-tab runner lists, so a distance that first arrives after that call gets a
-		/// timer but no tab.
+		/// timer but no tab. Every call then refills the sub-tabs from Numeros.
 		/// </summary>
 		public void populateKms(List<EventoKms> lista) {
+			// The replaced distances' clocks are stopped, since each new one gets a fresh timer.
+			for(int i = 0; i < Kms.Count; i++) { if(Kms[i].Timer != null && Kms[i].Timer.timerClass != null) Kms[i].Timer.timerClass.Stop(); }
 			Kms.Clear();
 			general = null;
 			if(!tabsPopulated) {
@@ -623,6 +626,8 @@ namespace Talrolor.ViewModels {
 				}
 			}
 			if(!tabsPopulated) { tabsPopulated = true; }
+			// The runner list may have arrived first, so the sub-tabs are filled from it here too.
+			FromNumerosToSubLists();
 		}
 
 		/// <summary>

@@ -322,26 +322,29 @@ namespace Talrolor.ViewModels
         }
 
         /// <summary>
-        /// Reads Kms from a worker thread while populateKms may be refilling it on the UI thread.
+        /// Runs on a worker thread; the checked distances are read on the UI thread, where
+        /// populateKms refills Kms.
         /// </summary>
         private void StartKms()
         {
             System.Collections.Generic.List<EventoKms> _dist= new System.Collections.Generic.List<EventoKms>();
-            for (int _i = 0; _i < Kms.Count; _i++)
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                if (Kms[_i].IsChecked)
+                for (int _i = 0; _i < Kms.Count; _i++)
                 {
-                    _dist.Add(Kms[_i]);
+                    if (Kms[_i].IsChecked)
+                    {
+                        _dist.Add(Kms[_i]);
+                    }
                 }
-            }
+            });
             // Uses the same route as OnStartingKm, but sends the whole list of checked distances
             // instead of a single id.
             ServerResponse _r = app.Route(Routes.Eventos_startKm, new System.Collections.Generic.List<object>() { _dist, eventID });
 
             if (_r.isError)
             {
-                // Shows message, where the other error paths show errorMessage.
-                MessageBox.Show(_r.message);
+                MessageBox.Show(_r.errorMessage);
                 return;
             }
 

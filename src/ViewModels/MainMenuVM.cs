@@ -131,11 +131,9 @@ namespace Talrolor.ViewModels
                 MessageBox.Show(_r.errorMessage);
                 return;
             }
-            // This calls GetOpenEvents on the UI thread, so its server request blocks the UI until
-            // the request finishes.
-            Application.Current.Dispatcher.Invoke(() => {
-                GetOpenEvents();
-            });
+            // Still on the worker thread: GetOpenEvents asks the server here and refills the list
+            // on the UI thread itself.
+            GetOpenEvents();
         }
 
         private void deleteEventoInDB()
@@ -146,9 +144,7 @@ namespace Talrolor.ViewModels
                 MessageBox.Show(_r.errorMessage);
                 return;
             }
-            Application.Current.Dispatcher.Invoke(()=> {
-                GetOpenEvents();
-            });
+            GetOpenEvents();
         }
     }
 }

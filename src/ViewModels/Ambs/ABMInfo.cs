@@ -154,8 +154,8 @@ namespace Talrolor.ViewModels.Ambs
             ServerResponse response = app.Route(data.route_getAll, null, Pagination.CurrentPage, Pagination.PageSize, SearchStr);
             Pagination.PagesQuantity = response.PagesQuantity;
             // The reply wraps the rows one level deep: items is a list whose first element is the
-            // list of records.
-            List<ChangeNotifier> items = (((List<object>)response.items)[0] as List<object>).Cast<ChangeNotifier>().ToList();
+            // list of records. A reply without that list leaves items null.
+            List<ChangeNotifier> items = (response.items.FirstOrDefault() as List<object>)?.Cast<ChangeNotifier>().ToList();
 
 
 
@@ -235,9 +235,7 @@ namespace Talrolor.ViewModels.Ambs
             if (response.isError)
             {
                 MessageBox.Show(response.errorMessage);
-                // IsNew is cleared on failure too, so a retry after an error goes through the
-                // update route.
-                IsNew = false;
+                // IsNew stays as it was, so a retry goes through the same route.
                 return;
             }
 
