@@ -190,7 +190,7 @@ namespace Talrolor.ViewModels {
 			// This is the number of rows at two distances per row, rounded up. For example, 5
 			// distances give 2 rows, plus 1 for the odd one, making 3 rows, so each timer gets a
 			// third of the available height.
-			int kmRows = (int)(Kms.Count / 2);
+			int kmRows = Kms.Count / 2;
 			if(Kms.Count % 2 != 0) { kmRows++; }
 			timersHeight = relojesHeightDisponible / (kmRows);
 			Form_FontSize = (xC.ActualWidth / 50);

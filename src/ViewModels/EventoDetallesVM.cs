@@ -105,7 +105,7 @@ namespace Talrolor.ViewModels
                 {
                     // The response carries the runner list as the first element of items; any
                     // other type there leaves Numeros as it was.
-                    var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoNumeroWrapper>;
+                    var _data = _r.items[0] as System.Collections.Generic.List<EventoNumeroWrapper>;
                     if (_data != null)
                     {
                         Numeros.Clear();
@@ -141,9 +141,9 @@ namespace Talrolor.ViewModels
             {
                 // Item 0 is the event and item 1 its distance list; a missing list leaves Kms
                 // unchanged.
-                var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as EventoWrapper;
+                var _data = _r.items[0] as EventoWrapper;
                 currentEvent = _data;
-                var _data2 = ((System.Collections.Generic.List<object>)_r.items)[1] as System.Collections.Generic.List<EventoKms>;
+                var _data2 = _r.items[1] as System.Collections.Generic.List<EventoKms>;
                 if (_data2 != null)
                 {
                     populateKms(_data2);
@@ -200,7 +200,7 @@ namespace Talrolor.ViewModels
             NewTimeSpanStr = "00:00:00";
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoKms>;
+                var _data = _r.items[0] as System.Collections.Generic.List<EventoKms>;
                 if (_data != null)
                 {
                     populateKms(_data);
@@ -240,7 +240,7 @@ namespace Talrolor.ViewModels
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoKms>;
+                    var _data = _r.items[0] as System.Collections.Generic.List<EventoKms>;
                     if (_data != null)
                     {
                         populateKms(_data);
@@ -267,7 +267,7 @@ namespace Talrolor.ViewModels
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoKms>;
+                    var _data = _r.items[0] as System.Collections.Generic.List<EventoKms>;
                     if (_data != null)
                     {
                         populateKms(_data);
@@ -292,7 +292,7 @@ namespace Talrolor.ViewModels
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoKms>;
+                    var _data = _r.items[0] as System.Collections.Generic.List<EventoKms>;
                     if (_data != null)
                     {
                         populateKms(_data);
@@ -351,7 +351,7 @@ namespace Talrolor.ViewModels
 
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoKms>;
+                var _data = _r.items[0] as System.Collections.Generic.List<EventoKms>;
                 if (_data != null)
                 {
                     populateKms(_data);

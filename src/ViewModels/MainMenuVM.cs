@@ -45,7 +45,7 @@ namespace Talrolor.ViewModels
 
             Application.Current.Dispatcher.Invoke(() =>
             {
-                var _data = ((System.Collections.Generic.List<object>)_r.items)[0] as System.Collections.Generic.List<EventoWrapper>;
+                var _data = _r.items[0] as System.Collections.Generic.List<EventoWrapper>;
                 if (_data != null)
                 {
                     Events.Clear();
