@@ -57,20 +57,12 @@ namespace Talrolor.Controllers
         /// </summary>
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var compactsession = new List<Category>();
-            var sessions = new List<Category>();
-
             var restemp = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda, TopInformation, where);
-
-            sessions = restemp.items.Cast<Category>().ToList();
 
             return restemp;
         }
         public static List<Category> GetONe(string IdEnBaseDeDatos)
         {
-            var compactsession = new List<Category>();
-            var sessions = new List<Category>();
-
             // Passes no field names, so only the id value is handed to GetOne.
             var restemp = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>() { }, new List<object>() { IdEnBaseDeDatos });
 
@@ -99,29 +91,18 @@ namespace Talrolor.Controllers
         #region Save, Update y Delete de la DB
         public static List<Category> Save(Category item)
         {
-
-            var compactsession = new List<Category>();
-            var sessions = new List<Category>();
-
             // Value order must match GetCamposList order: one Descripcion value for one column.
             var restemp = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>() { item.Description });
 
-            sessions = restemp.items.Cast<Category>().ToList();   
-
-            return sessions;
+            return restemp.items.Cast<Category>().ToList();
         }
 
         public static List<Category> Update(Category item)
         {
-            var compactsession = new List<Category>();
-            var sessions = new List<Category>();
-
             // The values list holds only Descripcion; the row is matched by item.ID.
             var restemp = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>() { item.Description }, item.ID);
 
-            sessions = restemp.items.Cast<Category>().ToList();
-
-            return sessions;
+            return restemp.items.Cast<Category>().ToList();
         }
         #endregion
 

@@ -61,20 +61,12 @@ namespace Talrolor.Controllers
         /// </summary>
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var compactsession = new List<City>();
-            var sessions = new List<City>();
-
             var restemp = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda, TopInformation, where);
-
-            sessions = restemp.items.Cast<City>().ToList();
 
             return restemp;
         }
         public static List<City> GetONe(string IdEnBaseDeDatos)
         {
-            var compactsession = new List<City>();
-            var sessions = new List<City>();
-
             // Unlike CategoryController, passes all three column names with the single id value.
             var restemp = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase,new List<string>() { Dic[Campos.cod], Dic[Campos.cod_descripcion], Dic[Campos.pcia_descripcion] }, new List<object>() { IdEnBaseDeDatos });
 
@@ -102,31 +94,20 @@ namespace Talrolor.Controllers
         #region Save, Update y Delete de la DB
         public static List<City> Save(City item)
         {
-
-            var compactsession = new List<City>();
-            var sessions = new List<City>();
-
             // Values follow GetCamposList order: postal code to cod, name to cod_descripcion,
             // province to pcia_descripcion.
             var restemp = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>() { item.CodigoPostal, item.Nombre,item.Provincia });
 
-            sessions = restemp.items.Cast<City>().ToList();
-
-            return sessions;
+            return restemp.items.Cast<City>().ToList();
         }
 
         public static List<City> Update(City item)
         {
-            var compactsession = new List<City>();
-            var sessions = new List<City>();
-
             // cod is given as the key column, and is also in the updated column list with the same
             // value in first position.
             var restemp = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.cod], GetCamposList(), new List<object>() { item.CodigoPostal, item.Nombre, item.Provincia });
 
-            sessions = restemp.items.Cast<City>().ToList();
-
-            return sessions;
+            return restemp.items.Cast<City>().ToList();
         }
         #endregion
 

@@ -47,11 +47,8 @@ namespace Talrolor.Controllers
         #endregion
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var lista2 = new List<Equipo>();
-            var items2 = new List<object>();
             var x = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda, TopInformation, where);
 
-            lista2 =  x.items.Cast<Equipo>().ToList();
             return x;
         }
 
@@ -59,9 +56,7 @@ namespace Talrolor.Controllers
 
         public static List<Equipo> GetONe(string IdEnBaseDeDatos)
         {
-            var lista2 = new List<Equipo>();
-            var items2 = new List<object>();
-            lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<Equipo>().ToList();  
+            var lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<Equipo>().ToList();  
             return lista2;
         }
 
@@ -91,10 +86,7 @@ namespace Talrolor.Controllers
         /// </summary>
         public static List<Equipo> Save(Equipo item)
         {
-            var lista = new List<Equipo>();
-            var items = new List<object>();
-
-            lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
+            var lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
                 {
 							
                     item.Descripcion
@@ -111,10 +103,7 @@ namespace Talrolor.Controllers
         /// </summary>
         public static List<Equipo> Update(Equipo item)
         {
-            var lista = new List<Equipo>();
-            var items = new List<object>();
-
-            lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
+            var lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
                 {
 							
                     item.Descripcion
@@ -128,8 +117,7 @@ namespace Talrolor.Controllers
 
         public static List<Equipo> ToList(ServerResponse response)
         {
-            var lista = response.items.Cast<Equipo>().ToList();
-            return lista;
+            return response.items.Cast<Equipo>().ToList();
         }
 
 

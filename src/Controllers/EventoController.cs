@@ -168,12 +168,8 @@ namespace Talrolor.Controllers
         #endregion
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var lista2 = new List<Evento>();
-            var items2 = new List<object>();
-
             var x = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda, TopInformation, where);
 
-            lista2 =  x.items.Cast<Evento>().ToList();
             return x;
         }
 
@@ -181,9 +177,7 @@ namespace Talrolor.Controllers
 
         public static List<Evento> GetONe(string IdEnBaseDeDatos)
         {
-            var lista2 = new List<Evento>();
-            var items2 = new List<object>();
-            lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<Evento>().ToList();  
+            var lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<Evento>().ToList();  
             return lista2;
         }
 
@@ -209,12 +203,9 @@ namespace Talrolor.Controllers
         public static List<Evento> Save(Evento item)
         {
             item.CurrentNumero = 1;
-            var lista = new List<Evento>();
-            var items = new List<object>();
-
             // FechaInicio is stored as its ToString text, while Fecha and FechaFin go through
             // BaseController.ToDateTime.
-            lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
+            var lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
                 {
 							BaseController.ToDateTime(item.Fecha),
                     item.Descripcion,
@@ -234,10 +225,7 @@ namespace Talrolor.Controllers
         #region Update
         public static List<Evento> Update(Evento item)
         {
-            var lista = new List<Evento>();
-            var items = new List<object>();
-
-            lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
+            var lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
                 {
 							BaseController.ToDateTime(item.Fecha),
                     item.Descripcion,
@@ -257,15 +245,13 @@ namespace Talrolor.Controllers
 
         public static List<Evento> ToList(ServerResponse response)
         {
-            var lista = response.items.Cast<Evento>().ToList();
-            return lista;
+            return response.items.Cast<Evento>().ToList();
         }
 
 
         public static List<EventoWrapper> ToListWrapped(ServerResponse response)
         {
-            var lista = response.items.Cast<EventoWrapper>().ToList();
-            return lista;
+            return response.items.Cast<EventoWrapper>().ToList();
         }
         /// <summary>
         /// Loads events left-joined with Ciudades on the postcode, so events without a matching
@@ -274,8 +260,6 @@ namespace Talrolor.Controllers
         /// </summary>
         public static ServerResponse GetAllWrapped(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var lista2 = new List<EventoWrapper>();
-            var items2 = new List<object>();
             string xyz = "SELECT E.*, C.* FROM (Evento as E) LEFT JOIN Ciudades as C On C.cod = E.CodigoPostal";
             if(where != "")
             {
@@ -283,7 +267,6 @@ namespace Talrolor.Controllers
             }
             var x = BaseController.CustomQueryGet(xyz, ConvertirDeReaderAClaseWrapped, auBusqueda, TopInformation, where);
 
-            lista2 =  x.items.Cast<EventoWrapper>().ToList();
             return x;
         }
 

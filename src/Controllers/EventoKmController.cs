@@ -103,11 +103,8 @@ namespace Talrolor.Controllers
         #endregion
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            var lista2 = new List<EventoKms>();
-            var items2 = new List<object>();
             var x = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda, TopInformation, where);
 
-            lista2 =  x.items.Cast<EventoKms>().ToList();
             return x;
         }
 
@@ -115,9 +112,7 @@ namespace Talrolor.Controllers
 
         public static List<EventoKms> GetONe(string IdEnBaseDeDatos)
         {
-            var lista2 = new List<EventoKms>();
-            var items2 = new List<object>();
-            lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<EventoKms>().ToList();  
+            var lista2 = BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(), new List<object> { IdEnBaseDeDatos }).items.Cast<EventoKms>().ToList();  
             return lista2;
         }
 
@@ -139,12 +134,9 @@ namespace Talrolor.Controllers
 
         public static List<EventoKms> Save(EventoKms item)
         {
-            var lista = new List<EventoKms>();
-            var items = new List<object>();
-
             // Tiempo is written as TimeSpan text such as "01:02:03" and read back through the
             // split above.
-            lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
+            var lista = BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase, GetCamposList(), new List<object>
                 {
 							
                     item.FK_Evento,
@@ -164,10 +156,7 @@ namespace Talrolor.Controllers
         #region Update
         public static List<EventoKms> Update(EventoKms item)
         {
-            var lista = new List<EventoKms>();
-            var items = new List<object>();
-
-            lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
+            var lista = BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, Dic[Campos.ID], GetCamposList(), new List<object>
                 {
 							
                     item.FK_Evento,
@@ -187,8 +176,7 @@ namespace Talrolor.Controllers
 
         public static List<EventoKms> ToList(ServerResponse response)
         {
-            var lista = response.items.Cast<EventoKms>().ToList();
-            return lista;
+            return response.items.Cast<EventoKms>().ToList();
         }
 
 

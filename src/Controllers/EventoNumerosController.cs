@@ -271,11 +271,8 @@ namespace Talrolor.Controllers
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null,
             TopInformation TopInformation = null)
         {
-            List<EventoNumero> myItems = new List<EventoNumero>();
-            List<object> items = new List<object>();
             var serverResponse = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda,
                 TopInformation, where, false);
-            myItems = serverResponse.items.Cast<EventoNumero>().ToList();
 
             return serverResponse;
         }
@@ -283,8 +280,6 @@ namespace Talrolor.Controllers
         public static ServerResponse GetAllWrapped(string where = "", AutoSearchResult auBusqueda = null,
             TopInformation TopInformation = null)
         {
-            List<EventoNumeroWrapper> myItems = new List<EventoNumeroWrapper>();
-            List<object> items = new List<object>();
             
             // The parentheses around each nested join are the form the Access OLE DB provider
             // needs for queries with more than one JOIN.
@@ -298,7 +293,6 @@ namespace Talrolor.Controllers
                 
             var serverResponse = BaseController.CustomQueryGet(query, ConvertirDeReaderAClaseWrapped, auBusqueda,
                 TopInformation, where);
-            myItems = serverResponse.items.Cast<EventoNumeroWrapper>().ToList();
 
             return serverResponse;
         }
@@ -306,8 +300,6 @@ namespace Talrolor.Controllers
 
         public static List<EventoNumero> GetONe(string IdEnBaseDeDatos)
         {
-            List<EventoNumero> myItems = new List<EventoNumero>();
-            List<object> items = new List<object>();
             return
                 BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(),
                     new List<object>() {IdEnBaseDeDatos}).items
@@ -331,8 +323,6 @@ namespace Talrolor.Controllers
 
         public static List<EventoNumero> Save(EventoNumero item)
         {
-            List<EventoNumero> myItems = new List<EventoNumero>();
-            List<object> items = new List<object>();
             return
                 BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase,
                         EventoNumerosController.GetCamposList(),
@@ -357,8 +347,6 @@ namespace Talrolor.Controllers
 
         public static List<EventoNumero> Update(EventoNumero item)
         {
-            List<EventoNumero> myItems = new List<EventoNumero>();
-            List<object> items = new List<object>();
             return
                 BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, EventoNumerosController.Dic[Campos.ID],
                         EventoNumerosController.GetCamposList(),

@@ -61,11 +61,8 @@ namespace Talrolor.Controllers
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null,
             TopInformation TopInformation = null)
         {
-            List<Parcial> myItems = new List<Parcial>();
-            List<object> items = new List<object>();
             var serverResponse = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda,
                 TopInformation, where, false);
-            myItems = serverResponse.items.Cast<Parcial>().ToList();
 
             return serverResponse;
         }
@@ -73,8 +70,6 @@ namespace Talrolor.Controllers
 
         public static List<Parcial> GetONe(string IdEnBaseDeDatos)
         {
-            List<Parcial> myItems = new List<Parcial>();
-            List<object> items = new List<object>();
             return
                 BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(),
                     new List<object>() {IdEnBaseDeDatos}).items
@@ -94,8 +89,6 @@ namespace Talrolor.Controllers
 
         public static List<Parcial> Save(Parcial item)
         {
-            List<Parcial> myItems = new List<Parcial>();
-            List<object> items = new List<object>();
             return
                 BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase,
                         PartialController.GetCamposList(),
@@ -111,8 +104,6 @@ namespace Talrolor.Controllers
 
         public static List<Parcial> Update(Parcial item)
         {
-            List<Parcial> myItems = new List<Parcial>();
-            List<object> items = new List<object>();
             return
                 BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, PartialController.Dic[Campos.ID],
                         PartialController.GetCamposList(),

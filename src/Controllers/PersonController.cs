@@ -84,11 +84,8 @@ namespace Talrolor.Controllers
         public static ServerResponse GetAll(string where = "", AutoSearchResult auBusqueda = null,
             TopInformation TopInformation = null)
         {
-            List<Person> myItems = new List<Person>();
-            List<object> items = new List<object>();
             var serverResponse = BaseController.GetAll(NombreDeTablaEnDB, ConvertirDeReaderAClase, auBusqueda,
                 TopInformation, where, false);
-            myItems = serverResponse.items.Cast<Person>().ToList();
 
             return serverResponse;
         }
@@ -96,8 +93,6 @@ namespace Talrolor.Controllers
 
         public static List<Person> GetONe(string IdEnBaseDeDatos)
         {
-            List<Person> myItems = new List<Person>();
-            List<object> items = new List<object>();
             return
                 BaseController.GetOne(NombreDeTablaEnDB, ConvertirDeReaderAClase, new List<string>(),
                     new List<object>() {IdEnBaseDeDatos}).items
@@ -117,8 +112,6 @@ namespace Talrolor.Controllers
 
         public static List<Person> Save(Person item)
         {
-            List<Person> myItems = new List<Person>();
-            List<object> items = new List<object>();
             return
                 BaseController.Insert(NombreDeTablaEnDB, ConvertirDeReaderAClase,
                         PersonController.GetCamposList(),
@@ -139,8 +132,6 @@ namespace Talrolor.Controllers
 
         public static List<Person> Update(Person item)
         {
-            List<Person> myItems = new List<Person>();
-            List<object> items = new List<object>();
             return
                 BaseController.Update(NombreDeTablaEnDB, ConvertirDeReaderAClase, PersonController.Dic[Campos.ID],
                         PersonController.GetCamposList(),
