@@ -38,14 +38,14 @@ namespace Talrolor.Controllers
         /// </summary>
         public static object ConvertirDeReaderAClase(object reader)
         {
-            Category session = new Category();
+            Category category = new Category();
 
             OleDbDataReader reader2 = reader as OleDbDataReader;
 
-            session.ID = int.Parse(reader2[Dic[Campos.ID]].ToString());
-            session.Description = reader2[Dic[Campos.Descripcion]].ToString();
+            category.ID = int.Parse(reader2[Dic[Campos.ID]].ToString());
+            category.Description = reader2[Dic[Campos.Descripcion]].ToString();
 
-            return session;
+            return category;
         }
 
         #endregion

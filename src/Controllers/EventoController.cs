@@ -51,7 +51,7 @@ namespace Talrolor.Controllers
         {
             // Builds an event together with its city from a row of the join in GetAllWrapped, so
             // the column names here match that query's aliases.
-            EventoWrapper response = new EventoWrapper();
+            EventoWrapper wrapper = new EventoWrapper();
             var item = new Evento();
 
             var dr = reader as OleDbDataReader;
@@ -110,9 +110,9 @@ namespace Talrolor.Controllers
             {
                 c.Provincia = dr["pcia_descripcion"].ToString();
             }
-            response.City = c;
-            response.Evento = item;
-            return response;
+            wrapper.City = c;
+            wrapper.Evento = item;
+            return wrapper;
                 
         }
 
@@ -260,12 +260,12 @@ namespace Talrolor.Controllers
         /// </summary>
         public static ServerResponse GetAllWrapped(string where = "", AutoSearchResult auBusqueda = null, TopInformation TopInformation = null)
         {
-            string xyz = "SELECT E.*, C.* FROM (Evento as E) LEFT JOIN Ciudades as C On C.cod = E.CodigoPostal";
+            string query = "SELECT E.*, C.* FROM (Evento as E) LEFT JOIN Ciudades as C On C.cod = E.CodigoPostal";
             if(where != "")
             {
-                xyz += " WHERE " + where;
+                query += " WHERE " + where;
             }
-            var x = BaseController.CustomQueryGet(xyz, ConvertirDeReaderAClaseWrapped, auBusqueda, TopInformation, where);
+            var x = BaseController.CustomQueryGet(query, ConvertirDeReaderAClaseWrapped, auBusqueda, TopInformation, where);
 
             return x;
         }
