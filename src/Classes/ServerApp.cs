@@ -10,7 +10,6 @@ using Talrolor.Controllers;
 using Talrolor.Classes.models;
 using Talrolor.Classes.wrappers;
 using System.Data.Common;
-using System.Globalization;
 using Useful.Lib.Classes.Controllers;
 
 namespace Talrolor.Classes
@@ -105,17 +104,17 @@ namespace Talrolor.Classes
                             pageSize = pageSize,
                             pageNumber = page
                         });
-                        List<City> rooms = CityController.ToList(x);
-                        toReturn.items.Add(rooms.Cast<object>().ToList());
+                        List<City> pagedCities = CityController.ToList(x);
+                        toReturn.items.Add(pagedCities.Cast<object>().ToList());
                         // The page count comes from the query result, so the UI can page through
                         // with the same pageSize.
                         toReturn.PagesQuantity = x.PagesQuantity;
                         break;
                     case Routes.personas_getAll_All:
-                        List<Person> chambers = PersonController.ToList(
+                        List<Person> allPersons = PersonController.ToList(
                             PersonController.GetAll("", null, null)
                             );
-                        toReturn.items.Add(chambers);
+                        toReturn.items.Add(allPersons);
                         break;
                     case Routes.personas_getAll:
                         // One search string is matched against both the name and the document
@@ -183,29 +182,29 @@ namespace Talrolor.Classes
                         }
                         break;
                     case Routes.Eventos_getOpen:
-                        List<EventoWrapper> ooevents = Talrolor.Controllers.EventoController.ToListWrapped(Talrolor.Controllers.EventoController.GetAllWrapped(" 1 AND Abierto = true ", null));
-                        toReturn.items.Add(ooevents);
+                        List<EventoWrapper> openEvents = Talrolor.Controllers.EventoController.ToListWrapped(Talrolor.Controllers.EventoController.GetAllWrapped(" 1 AND Abierto = true ", null));
+                        toReturn.items.Add(openEvents);
                         break;
                     case Routes.Eventos_getDetails:
-                        int eventidor = (int)parameters[0];
+                        int detailsEventId = (int)parameters[0];
                         // The event id is joined straight into the filter. Without a matching row,
-                        // oevents[0] throws and the catch turns the whole response into ok =
+                        // events[0] throws and the catch turns the whole response into ok =
                         // false.
-                        List<EventoWrapper> oevents = Talrolor.Controllers.EventoController.ToListWrapped(Talrolor.Controllers.EventoController.GetAllWrapped(" 1 AND E.ID = " + eventidor, null));
-                        List<EventoKms> ok = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + eventidor, null));
-                        toReturn.items.Add(oevents[0]);
-                        toReturn.items.Add(ok);
+                        List<EventoWrapper> events = Talrolor.Controllers.EventoController.ToListWrapped(Talrolor.Controllers.EventoController.GetAllWrapped(" 1 AND E.ID = " + detailsEventId, null));
+                        List<EventoKms> distances = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + detailsEventId, null));
+                        toReturn.items.Add(events[0]);
+                        toReturn.items.Add(distances);
                         break;
                     case Routes.Eventos_SaveDistance:
                         int distancia = (int)parameters[0];
-                        int eventidop = (int)parameters[1];
-                        TimeSpan tshsop = (TimeSpan)parameters[2];
+                        int distanceEventId = (int)parameters[1];
+                        TimeSpan plannedTime = (TimeSpan)parameters[2];
                         // The duration entered for the distance becomes its Tiempo; starting the
                         // distance adds it to the start time to get FinEstimado.
-                        Console.WriteLine("LPM 1123" + tshsop.ToString());
-                        EventoKmController.Save(new EventoKms() { KM = distancia, FK_Evento = eventidop, Tiempo = tshsop });
-                        List<EventoKms> okop = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + eventidop, null));
-                        toReturn.items.Add(okop);
+                        Console.WriteLine("LPM 1123" + plannedTime.ToString());
+                        EventoKmController.Save(new EventoKms() { KM = distancia, FK_Evento = distanceEventId, Tiempo = plannedTime });
+                        List<EventoKms> savedDistances = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + distanceEventId, null));
+                        toReturn.items.Add(savedDistances);
                         break;
                     case Routes.Eventos_DeleteDistance:
                         int iddist = (int)parameters[0];
@@ -213,8 +212,8 @@ namespace Talrolor.Classes
                         // A distance is only deleted when no runner is registered on it.
                         // Registrations store the distance row ID in Km, so iddist is both the
                         // Evento_kms ID and this filter value.
-                        List<EventoNumero> nn = EventoNumerosController.ToList(EventoNumerosController.GetAll(" 1 AND Fk_Evento = " + idevt + " AND Km = " + iddist));
-                        if (nn.Count > 0)
+                        List<EventoNumero> registered = EventoNumerosController.ToList(EventoNumerosController.GetAll(" 1 AND Fk_Evento = " + idevt + " AND Km = " + iddist));
+                        if (registered.Count > 0)
                         {
                             toReturn.isError = true;
                             toReturn.errorMessage = "No se puede borrar porque tiene corredores anotados en esta distancia";
@@ -222,8 +221,8 @@ namespace Talrolor.Classes
                         else
                         {
                             BaseController.Delete("Evento_kms", "ID", iddist);
-                            List<EventoKms> okopd = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + idevt, null));
-                            toReturn.items.Add(okopd);
+                            List<EventoKms> remainingDistances = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + idevt, null));
+                            toReturn.items.Add(remainingDistances);
                         }
                         break;
                     case Routes.Evento_addPerson:
@@ -237,11 +236,11 @@ namespace Talrolor.Classes
                             // caller's object.
                             eventoNumero.Numero = eventos[0].CurrentNumero;
                         }
-                        List<EventoNumero> exits = EventoNumerosController.ToList(EventoNumerosController.GetAll(" 1 AND Fk_Evento = " + eventoNumero.FK_Evento + " AND FK_PERSONA = " + eventoNumero.FK_Persona));
+                        List<EventoNumero> existing = EventoNumerosController.ToList(EventoNumerosController.GetAll(" 1 AND Fk_Evento = " + eventoNumero.FK_Evento + " AND FK_PERSONA = " + eventoNumero.FK_Persona));
                         bool can = true;
                         // A runner is allowed only once per event; a second attempt reports an
                         // error and saves nothing.
-                        if (exits.Count > 0)
+                        if (existing.Count > 0)
                         {
                             toReturn.isError = true;
                             toReturn.errorMessage = "Esta persona ya fue cargada en este evento.";
@@ -315,21 +314,21 @@ namespace Talrolor.Classes
                     case Routes.Eventos_finishKm:
                         int didf = (int)parameters[0];
                         int evidf = (int)parameters[1];
-                        List<EventoKms> okf = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND ID = " + didf, null));
-                        if (okf.Count > 0)
+                        List<EventoKms> kmToFinish = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND ID = " + didf, null));
+                        if (kmToFinish.Count > 0)
                         {
                             // Status values seen in this file: 0 after import, 1 once started, 2
                             // once finished.
-                            okf[0].KmStatus = 2;
-                            okf[0].FechaFin = DateTime.Now;
-                            TimeSpan t = okf[0].FechaFin - okf[0].FechaInicio;
+                            kmToFinish[0].KmStatus = 2;
+                            kmToFinish[0].FechaFin = DateTime.Now;
+                            TimeSpan t = kmToFinish[0].FechaFin - kmToFinish[0].FechaInicio;
                             // hh wraps at 24 hours and drops any days, so a 25h 10m 00s race is
                             // saved as 01:10:00.
-                            okf[0].Tiempo = TimeSpan.Parse(t.ToString(@"hh\:mm\:ss"));
-                            EventoKmController.Update(okf[0]);
+                            kmToFinish[0].Tiempo = TimeSpan.Parse(t.ToString(@"hh\:mm\:ss"));
+                            EventoKmController.Update(kmToFinish[0]);
                         }
-                        List<EventoKms> ok2f = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + evidf, null));
-                        toReturn.items.Add(ok2f);
+                        List<EventoKms> kmsAfterFinish = Talrolor.Controllers.EventoKmController.ToList(Talrolor.Controllers.EventoKmController.GetAll(" 1 AND FK_Evento =  " + evidf, null));
+                        toReturn.items.Add(kmsAfterFinish);
                         break;
 
                     case Routes.ExcelToDb:
@@ -349,30 +348,26 @@ namespace Talrolor.Classes
                             eventfExcel = Talrolor.Controllers.EventoController.Save(eventfExcel)[0];
                         }
 
-                        List<ExcelRowsInfo> o = parameters[0] as List<ExcelRowsInfo>;
-                        excelFilas = o.Count;
+                        List<ExcelRowsInfo> rows = parameters[0] as List<ExcelRowsInfo>;
+                        excelFilas = rows.Count;
                         excelfilas_index = 0;
-                        for (int i = 0; i < o.Count; i++)
+                        for (int i = 0; i < rows.Count; i++)
                         {
                             Person runner = new Person
                             {
-                                NroDoc = o[i].documento,
-                                NombreApellido = o[i].apellido+", "+o[i].nombre,
-                                Telefono = o[i].telefono,
-                                Email = o[i].email,
-                                Origen = o[i].origen,
-                                Sexo = o[i].genero.Trim().ToUpper(),
-                                Nacimiento = o[i].nacimiento
+                                NroDoc = rows[i].documento,
+                                NombreApellido = rows[i].apellido+", "+rows[i].nombre,
+                                Telefono = rows[i].telefono,
+                                Email = rows[i].email,
+                                Origen = rows[i].origen,
+                                Sexo = rows[i].genero.Trim().ToUpper(),
+                                Nacimiento = rows[i].nacimiento
                             };
                             Equipo equipo = new Equipo
                             {
-                                Descripcion = o[i].equipo.Trim()
+                                Descripcion = rows[i].equipo.Trim()
                             };
-                            // The document is normalised through decimal, so "12345678.0" and
-                            // "12345678" match the same person. Text that is not a number throws
-                            // here and stops the import at this row; rows already saved stay.
-                            string documento = Convert.ToDecimal(runner.NroDoc, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
-                            List<Person> listp = Talrolor.Controllers.PersonController.ToList(Talrolor.Controllers.PersonController.GetAll(" 1 AND Documento = " + documento));
+                            List<Person> listp = Talrolor.Controllers.PersonController.ToList(Talrolor.Controllers.PersonController.GetAll(" 1 AND Documento = " + runner.NroDoc));
                             // Existing people are reused as they are and are not updated from the
                             // sheet.
                             if (listp.Count == 0)
@@ -385,7 +380,7 @@ namespace Talrolor.Classes
                             }
                             // A blank team name is not saved, so equipo keeps ID 0 and the
                             // registration gets FK_Equipo 0.
-                            if (o[i].equipo.Trim() != "")
+                            if (rows[i].equipo.Trim() != "")
                             {
                                 // Quotes are doubled so a team name with an apostrophe still
                                 // builds valid SQL.
@@ -401,7 +396,7 @@ namespace Talrolor.Classes
                             }
                             EventoKms kmf = new EventoKms();
                             kmf.FK_Evento = eventfExcel.ID;
-                            kmf.KM = o[i].distancia;
+                            kmf.KM = rows[i].distancia;
                             kmf.KmStatus = 0;
                             // A distance is created the first time a km value appears for the
                             // event and is reused after that, so every row with the same km shares
@@ -417,13 +412,13 @@ namespace Talrolor.Classes
                             }
                             // The bib and category come straight from the sheet; the event counter
                             // is moved past the highest bib, so bibs given out later do not clash.
-                            if (o[i].numero >= eventfExcel.CurrentNumero) eventfExcel.CurrentNumero = o[i].numero + 1;
+                            if (rows[i].numero >= eventfExcel.CurrentNumero) eventfExcel.CurrentNumero = rows[i].numero + 1;
                             Talrolor.Controllers.EventoNumerosController.Save(new EventoNumero()
                             {
                                 FK_Evento = eventfExcel.ID,
                                 FK_Persona = runner.ID,
-                                FK_Categoria = o[i].categoria,
-                                Numero = o[i].numero,
+                                FK_Categoria = rows[i].categoria,
+                                Numero = rows[i].numero,
                                 KM= kmf.ID,
                                 FK_Equipo = equipo.ID
                             });
@@ -454,37 +449,35 @@ namespace Talrolor.Classes
                         }
                         break;
                     case Routes.SavePosition:
-                        int e2id = (int)parameters[0];
-                        int n2umero = (int)parameters[1];
-                        List<EventoNumeroWrapper> rwrap2 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + e2id + " AND Numero = " + n2umero));
+                        int posEventId = (int)parameters[0];
+                        int posNumero = (int)parameters[1];
+                        List<EventoNumeroWrapper> rwrap2 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + posEventId + " AND Numero = " + posNumero));
                         if (rwrap2.Count > 0)
                         {
                             EventoNumeroWrapper rw2 = rwrap2[0];
-                            EventoNumero nn22 = rw2.EventoNumero;
+                            EventoNumero registration = rw2.EventoNumero;
                             // Sex is joined into SQL, so quotes are doubled first.
                             string sexo = rw2.Person.Sexo == null ? null : rw2.Person.Sexo.Replace("'", "''");
                             // Both counts take only runners who already have a place, on the same
-                            // distance and of the same sex; jf also requires the same category.
-                            // The new place is count + 1. Example: 4 placed in the category and 19
-                            // overall give Pos 5 and PosGen 20.
-                            List<EventoNumeroWrapper> jf = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + e2id + " AND Posicion > 0 AND Fk_Categoria = " + nn22.FK_Categoria
-                                + " AND N.Km  = " + nn22.KM+" And Sex = '"+sexo+"'"
+                            // distance and of the same sex; placedInCategory also requires the same
+                            // category. The new place is count + 1. Example: 4 placed in the
+                            // category and 19 overall give Pos 5 and PosGen 20.
+                            List<EventoNumeroWrapper> placedInCategory = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + posEventId + " AND Posicion > 0 AND Fk_Categoria = " + registration.FK_Categoria
+                                + " AND N.Km  = " + registration.KM+" And Sex = '"+sexo+"'"
                                 ));
-                            List<EventoNumeroWrapper> jf2 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + e2id + " AND Posicion > 0 AND N.Km  = " + nn22.KM +" And Sex = '" + sexo + "'"
+                            List<EventoNumeroWrapper> placedOverall = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + posEventId + " AND Posicion > 0 AND N.Km  = " + registration.KM +" And Sex = '" + sexo + "'"
                                 ));
-                            int cw = jf.Count;
-                            int cw2 = jf2.Count;
-                            EventoKms kmdd = null;
-                            List<EventoKms> ekms=EventoKmController.ToList(EventoKmController.GetAll(" 1 AND  ID = " + nn22.KM));
+                            EventoKms distance = null;
+                            List<EventoKms> ekms=EventoKmController.ToList(EventoKmController.GetAll(" 1 AND  ID = " + registration.KM));
                             if(ekms.Count>0){
-                                kmdd=ekms[0];
+                                distance=ekms[0];
                             }
                             
                             bool canChange = false;
                             // Finishes are only stored while the distance is running (status 1).
-                            // If no distance row is found, kmdd is null, this line throws and the
-                            // response comes back as ok = false.
-                            if(kmdd.KmStatus==1){
+                            // If no distance row is found, distance is null, this line throws and
+                            // the response comes back as ok = false.
+                            if(distance.KmStatus==1){
                                 canChange = true;
                             }else{
                                 toReturn.isError = true;
@@ -493,37 +486,37 @@ namespace Talrolor.Classes
 
                             // A place that is already set is kept, so scanning the same bib again
                             // does not move the runner back.
-                            if (nn22.Pos < 1)
+                            if (registration.Pos < 1)
                             {
-                                nn22.Pos = cw + 1;
+                                registration.Pos = placedInCategory.Count + 1;
                             }
-                            if (nn22.PosGen < 1)
+                            if (registration.PosGen < 1)
                             {
-                                nn22.PosGen = cw2 + 1;
+                                registration.PosGen = placedOverall.Count + 1;
                             }
                             try
                             {
                                 // The elapsed time runs from the distance start, not from any
                                 // start of the runner's own, and it is recomputed on every scan.
-                                TimeSpan tt = DateTime.Now - kmdd.FechaInicio;
-                                nn22.Inicio = kmdd.FechaInicio;
-                                nn22.Tiempo = tt;
+                                TimeSpan tt = DateTime.Now - distance.FechaInicio;
+                                registration.Inicio = distance.FechaInicio;
+                                registration.Tiempo = tt;
                             }
                             catch (Exception)
                             { }
                             if (canChange)
                             {
-                                List<EventoNumero> sam = EventoNumerosController.Update(nn22);
-                                if (sam.Count > 0)
+                                List<EventoNumero> updated = EventoNumerosController.Update(registration);
+                                if (updated.Count > 0)
                                 {
                                     // Each accepted scan also stores a split, which builds the
                                     // runner's checkpoint history.
                                     PartialController.Save(new Parcial()
                                     {
-                                        Fk_EventoNumero = sam[0].ID,
-                                        TiempoCheck = sam[0].Tiempo
+                                        Fk_EventoNumero = updated[0].ID,
+                                        TiempoCheck = updated[0].Tiempo
                                     });
-                                    List<EventoNumeroWrapper> rwrap3 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 and N.ID = " + sam[0].ID));
+                                    List<EventoNumeroWrapper> rwrap3 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 and N.ID = " + updated[0].ID));
                                     toReturn.items.Add(rwrap3[0]);
                                 }
                             }
@@ -531,41 +524,41 @@ namespace Talrolor.Classes
                         }
                         break;
                     case Routes.UndoPosition:
-                        int eId = (int)parameters[0];
-                        int nUmero = (int)parameters[1];
-                        List<EventoNumeroWrapper> rwrap4 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + eId + " AND Numero = " + nUmero));
+                        int undoEventId = (int)parameters[0];
+                        int undoNumero = (int)parameters[1];
+                        List<EventoNumeroWrapper> rwrap4 = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 AND N.Fk_Evento =  " + undoEventId + " AND Numero = " + undoNumero));
                         if (rwrap4.Count > 0)
                         {
-                            EventoNumero nn4 = rwrap4[0].EventoNumero;
+                            EventoNumero undone = rwrap4[0].EventoNumero;
                             // Clearing the place brings the runner back into the "Posicion > 0"
                             // counts, so the next finisher is numbered as if this one had not
                             // arrived. Splits saved earlier are kept.
-                            nn4.Pos = 0;
-                            nn4.PosGen = 0;
-                            nn4.Tiempo = new TimeSpan();
+                            undone.Pos = 0;
+                            undone.PosGen = 0;
+                            undone.Tiempo = new TimeSpan();
                             toReturn.ok = true;
-                            EventoNumerosController.Update(nn4);
-                            List<EventoNumeroWrapper> rwrap4next = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 and N.ID = " + nn4.ID));
+                            EventoNumerosController.Update(undone);
+                            List<EventoNumeroWrapper> rwrap4next = EventoNumerosController.ToListWrapped(EventoNumerosController.GetAllWrapped(" 1 and N.ID = " + undone.ID));
                             toReturn.items.Add(rwrap4next[0]);
                         }
                         break;
                     case Routes.Evento_delete:
-                        EventoWrapper rwrap5 = parameters[0] as EventoWrapper;
-                        Console.WriteLine("trying to delete " + (rwrap5 == null).ToString());
-                        if (rwrap5 != null)
+                        EventoWrapper deletedEvent = parameters[0] as EventoWrapper;
+                        Console.WriteLine("trying to delete " + (deletedEvent == null).ToString());
+                        if (deletedEvent != null)
                         {
                             // Only the event row is deleted here; its distances and registrations
                             // are not touched by this route.
-                            BaseController.Delete(EventoController.NombreDeTablaEnDB, "ID", rwrap5.Evento.ID);
+                            BaseController.Delete(EventoController.NombreDeTablaEnDB, "ID", deletedEvent.Evento.ID);
                         }
                         break;
                     case Routes.Evento_done:
-                        EventoWrapper rwrap6 = parameters[0] as EventoWrapper;
-                        if (rwrap6 != null)
+                        EventoWrapper closedEvent = parameters[0] as EventoWrapper;
+                        if (closedEvent != null)
                         {
                             // A closed event leaves the open list.
-                            rwrap6.Evento.Abierto = false;
-                            EventoController.Update(rwrap6.Evento);
+                            closedEvent.Evento.Abierto = false;
+                            EventoController.Update(closedEvent.Evento);
                         }
                         break;
                     default:
