@@ -181,22 +181,22 @@ namespace Talrolor.ViewModels {
 		/// two per row, so each one gets half the available width minus a 30 px margin.
 		/// </summary>
 		private void OnSizeChange(object sender, SizeChangedEventArgs e) {
-			Window xC = sender as Window;
-			double corridoresWidthAllotedPercent = 2;
-			timersWidth = ((relojesWidthDisponible / corridoresWidthAllotedPercent) - 30);
+			Window window = sender as Window;
+			double timersPerRow = 2;
+			timersWidth = ((relojesWidthDisponible / timersPerRow) - 30);
 			// The font size scales with the window width, e.g. a window 1200 wide gives 1200 / (2
 			// * 6) = 100.
-			fontSize = (xC.ActualWidth / (corridoresWidthAllotedPercent * 6));
+			fontSize = (window.ActualWidth / (timersPerRow * 6));
 			// This is the number of rows at two distances per row, rounded up. For example, 5
 			// distances give 2 rows, plus 1 for the odd one, making 3 rows, so each timer gets a
 			// third of the available height.
 			int kmRows = Kms.Count / 2;
 			if(Kms.Count % 2 != 0) { kmRows++; }
 			timersHeight = relojesHeightDisponible / (kmRows);
-			Form_FontSize = (xC.ActualWidth / 50);
-			podio_fontSize = (xC.ActualWidth / 75);
-			podio_nombres = (xC.ActualWidth / 75);
-			xC.UpdateLayout();
+			Form_FontSize = (window.ActualWidth / 50);
+			podio_fontSize = (window.ActualWidth / 75);
+			podio_nombres = (window.ActualWidth / 75);
+			window.UpdateLayout();
 		}
 
 		private void updateEventInfo() {
@@ -228,15 +228,15 @@ namespace Talrolor.ViewModels {
 		/// category.
 		/// </summary>
 		private void FromNumerosToSubLists() {
-			List<TabInfo> doubly = new List<TabInfo>();
+			List<TabInfo> clearedLinked = new List<TabInfo>();
 			for(int i = 0; i < subTabs.Count; i++) {
 				subTabs[i].Numeros.Clear();
 				subTabs[i].cleanPuestos();
 				// Each distance's linked General tab is cleared once, by the first of its
 				// sub-tabs, before any of them fills it.
-				if(subTabs[i].linked != null && !doubly.Contains(subTabs[i].linked)) {
+				if(subTabs[i].linked != null && !clearedLinked.Contains(subTabs[i].linked)) {
 					subTabs[i].linked.cleanPuestos();
-					doubly.Add(subTabs[i].linked);
+					clearedLinked.Add(subTabs[i].linked);
 				}
 				for(int j = 0; j < Numeros.Count; j++) {
 					if(i == 0) subTabs[i].Numeros.Add(Numeros[j]);
@@ -335,83 +335,83 @@ namespace Talrolor.ViewModels {
 				Image logo = Image.GetInstance(System.IO.Directory.GetCurrentDirectory() + "\\images\\logo.png");
 				logo.ScaleToFit(80f, 80f);
 
-				pdftable.AddCell(new PdfPCell(logo) { Border = 0, Colspan = columns });
+				pdftable.AddCell(new PdfPCell(logo) { Border = Rectangle.NO_BORDER, Colspan = columns });
 
-				PdfPCell evento = new PdfPCell(new Phrase(new Chunk("Nº " + CurrentShow.EventoNumero.Numero, boldU))) { Border = 0, Colspan = columns };
-				evento.HorizontalAlignment = 0;
+				PdfPCell evento = new PdfPCell(new Phrase(new Chunk("Nº " + CurrentShow.EventoNumero.Numero, boldU))) { Border = Rectangle.NO_BORDER, Colspan = columns };
+				evento.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(evento);
 				evento.Padding = 100;
 
-				PdfPCell Codigo = new PdfPCell(new Phrase(new Chunk("Nombre y Apellido: ", bolded))) { Border = 0, Colspan = 1 };
-				Codigo.HorizontalAlignment = 0;
-				pdftable.AddCell(Codigo);
+				PdfPCell nombre = new PdfPCell(new Phrase(new Chunk("Nombre y Apellido: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				nombre.HorizontalAlignment = Element.ALIGN_LEFT;
+				pdftable.AddCell(nombre);
 
-				PdfPCell Description = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.NombreApellido, normal))) { Border = 0, Colspan = columns - 1 };
-				Description.HorizontalAlignment = 0;
-				pdftable.AddCell(Description);
+				PdfPCell Nombre = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.NombreApellido, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Nombre.HorizontalAlignment = Element.ALIGN_LEFT;
+				pdftable.AddCell(Nombre);
 
-				PdfPCell Costo = new PdfPCell(new Phrase(new Chunk("Equipo: ", bolded))) { Border = 0, Colspan = 1 };
-				Costo.HorizontalAlignment = 0;
-				pdftable.AddCell(Costo);
+				PdfPCell equipo = new PdfPCell(new Phrase(new Chunk("Equipo: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				equipo.HorizontalAlignment = Element.ALIGN_LEFT;
+				pdftable.AddCell(equipo);
 
-				PdfPCell CostoP = new PdfPCell(new Phrase(new Chunk(CurrentShow.Equipo.Descripcion, normal))) { Border = 0, Colspan = columns - 1 };
-				CostoP.HorizontalAlignment = 0;
-				pdftable.AddCell(CostoP);
+				PdfPCell Equipo = new PdfPCell(new Phrase(new Chunk(CurrentShow.Equipo.Descripcion, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Equipo.HorizontalAlignment = Element.ALIGN_LEFT;
+				pdftable.AddCell(Equipo);
 
-				PdfPCell edad = new PdfPCell(new Phrase(new Chunk("Edad: ", bolded))) { Border = 0, Colspan = 1 };
-				edad.HorizontalAlignment = 0;
+				PdfPCell edad = new PdfPCell(new Phrase(new Chunk("Edad: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				edad.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(edad);
 
-				PdfPCell Edad = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.Edad, normal))) { Border = 0, Colspan = columns - 1 };
-				Edad.HorizontalAlignment = 0;
+				PdfPCell Edad = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.Edad, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Edad.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Edad);
 
-				PdfPCell origen = new PdfPCell(new Phrase(new Chunk("Origen: ", bolded))) { Border = 0, Colspan = 1 };
-				origen.HorizontalAlignment = 0;
+				PdfPCell origen = new PdfPCell(new Phrase(new Chunk("Origen: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				origen.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(origen);
 
-				PdfPCell Origen = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.Origen, normal))) { Border = 0, Colspan = columns - 1 };
-				Origen.HorizontalAlignment = 0;
+				PdfPCell Origen = new PdfPCell(new Phrase(new Chunk(CurrentShow.Person.Origen, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Origen.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Origen);
 
-				PdfPCell distancia = new PdfPCell(new Phrase(new Chunk("Distancia: ", bolded))) { Border = 0, Colspan = 1 };
-				distancia.HorizontalAlignment = 0;
+				PdfPCell distancia = new PdfPCell(new Phrase(new Chunk("Distancia: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				distancia.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(distancia);
 
-				PdfPCell Distancia = new PdfPCell(new Phrase(new Chunk(CurrentShow.Distancia.KM + " KM", normal))) { Border = 0, Colspan = columns - 1 };
-				Distancia.HorizontalAlignment = 0;
+				PdfPCell Distancia = new PdfPCell(new Phrase(new Chunk(CurrentShow.Distancia.KM + " KM", normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Distancia.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Distancia);
 
-				PdfPCell cate = new PdfPCell(new Phrase(new Chunk("Categoría: ", bolded))) { Border = 0, Colspan = 1 };
-				cate.HorizontalAlignment = 0;
+				PdfPCell cate = new PdfPCell(new Phrase(new Chunk("Categoría: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				cate.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(cate);
 
-				PdfPCell Cate = new PdfPCell(new Phrase(new Chunk(CurrentShow.Categoria.Description, normal))) { Border = 0, Colspan = columns - 1 };
-				Cate.HorizontalAlignment = 0;
+				PdfPCell Cate = new PdfPCell(new Phrase(new Chunk(CurrentShow.Categoria.Description, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Cate.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Cate);
 
-				PdfPCell horaLlegada = new PdfPCell(new Phrase(new Chunk("Tiempo: ", bolded))) { Border = 0, Colspan = 1 };
-				horaLlegada.HorizontalAlignment = 0;
+				PdfPCell horaLlegada = new PdfPCell(new Phrase(new Chunk("Tiempo: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				horaLlegada.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(horaLlegada);
 
-				PdfPCell HoraLlegada = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.Tiempo.ToString(), normal))) { Border = 0, Colspan = columns - 1 };
-				HoraLlegada.HorizontalAlignment = 0;
+				PdfPCell HoraLlegada = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.Tiempo.ToString(), normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				HoraLlegada.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(HoraLlegada);
 
-				PdfPCell pos = new PdfPCell(new Phrase(new Chunk("Posición: ", bolded))) { Border = 0, Colspan = 1 };
-				pos.HorizontalAlignment = 0;
+				PdfPCell pos = new PdfPCell(new Phrase(new Chunk("Posición: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				pos.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(pos);
 
-				PdfPCell Pos = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.PosStr, normal))) { Border = 0, Colspan = columns - 1 };
-				Pos.HorizontalAlignment = 0;
+				PdfPCell Pos = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.PosStr, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Pos.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Pos);
 
-				PdfPCell posgen = new PdfPCell(new Phrase(new Chunk("Posición General: ", bolded))) { Border = 0, Colspan = 1 };
-				posgen.HorizontalAlignment = 0;
+				PdfPCell posgen = new PdfPCell(new Phrase(new Chunk("Posición General: ", bolded))) { Border = Rectangle.NO_BORDER, Colspan = 1 };
+				posgen.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(posgen);
 
-				PdfPCell Posgen = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.PosGenStr, normal))) { Border = 0, Colspan = columns - 1 };
-				Posgen.HorizontalAlignment = 0;
+				PdfPCell Posgen = new PdfPCell(new Phrase(new Chunk(CurrentShow.EventoNumero.PosGenStr, normal))) { Border = Rectangle.NO_BORDER, Colspan = columns - 1 };
+				Posgen.HorizontalAlignment = Element.ALIGN_LEFT;
 				pdftable.AddCell(Posgen);
 
 
@@ -446,7 +446,7 @@ namespace Talrolor.ViewModels {
 				Image logo = Image.GetInstance(System.IO.Directory.GetCurrentDirectory() + "\\images\\logo.png");
 				logo.ScaleToFit(80f, 80f);
 
-				newTable.AddCell(new PdfPCell(logo) { Border = 0, Colspan = columns });
+				newTable.AddCell(new PdfPCell(logo) { Border = Rectangle.NO_BORDER, Colspan = columns });
 				BaseFont bf = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false);
 				Font bolded = new Font(bf, Height, Font.BOLD,BaseColor.Blue);
 				Font normal = new Font(bf, Height, Font.NORMAL);
@@ -465,26 +465,26 @@ namespace Talrolor.ViewModels {
 							doc.NewPage();
 							newTable = new PdfPTable(columns);
 							newTable.WidthPercentage = 100f;
-							newTable.AddCell(new PdfPCell(logo) { Border = 0, Colspan = columns });
+							newTable.AddCell(new PdfPCell(logo) { Border = Rectangle.NO_BORDER, Colspan = columns });
 
 						}
-						PdfPCell Puesto = new PdfPCell(new Phrase(new Chunk("Listado Primeras Posiciones", bolded))) { Border = 0, Colspan = columns };
-						Puesto.HorizontalAlignment = 1;
+						PdfPCell Puesto = new PdfPCell(new Phrase(new Chunk("Listado Primeras Posiciones", bolded))) { Border = Rectangle.NO_BORDER, Colspan = columns };
+						Puesto.HorizontalAlignment = Element.ALIGN_CENTER;
 						newTable.AddCell(Puesto);
-						PdfPCell cate = new PdfPCell(new Phrase(todos[i].Descripcion)) { BorderColor = BaseColor.Gray, Border = 2, Colspan = columns };
-						cate.HorizontalAlignment = 1;
+						PdfPCell cate = new PdfPCell(new Phrase(todos[i].Descripcion)) { BorderColor = BaseColor.Gray, Border = Rectangle.BOTTOM_BORDER, Colspan = columns };
+						cate.HorizontalAlignment = Element.ALIGN_CENTER;
 						newTable.AddCell(cate);
 
-						PdfPCell titulo1 = new PdfPCell(new Phrase(new Chunk("Masculino", bolded))) { BorderColor = BaseColor.Gray, Border = 1, Colspan = columns / 2 };
+						PdfPCell titulo1 = new PdfPCell(new Phrase(new Chunk("Masculino", bolded))) { BorderColor = BaseColor.Gray, Border = Rectangle.TOP_BORDER, Colspan = columns / 2 };
 						newTable.AddCell(titulo1);
-						PdfPCell titulo2 = new PdfPCell(new Phrase(new Chunk("Femenino", bolded))) { BorderColor = BaseColor.Gray, Border = 1, Colspan = columns / 2 };
+						PdfPCell titulo2 = new PdfPCell(new Phrase(new Chunk("Femenino", bolded))) { BorderColor = BaseColor.Gray, Border = Rectangle.TOP_BORDER, Colspan = columns / 2 };
 						newTable.AddCell(titulo2);
 
 						for(int j = 0; j < todos[i].Inner.Count; j++) {
 							if(todos[i].Inner[j].Descripcion.Trim().ToLower() != "general" && todos[i].Inner[j].Descripcion.Trim().ToLower() != "todos") {
 
-								PdfPCell cate2 = new PdfPCell(new Phrase(new Chunk(todos[i].Inner[j].Descripcion, bolded))) { Border = 0, Colspan = columns };
-								cate2.HorizontalAlignment = 0;
+								PdfPCell cate2 = new PdfPCell(new Phrase(new Chunk(todos[i].Inner[j].Descripcion, bolded))) { Border = Rectangle.NO_BORDER, Colspan = columns };
+								cate2.HorizontalAlignment = Element.ALIGN_LEFT;
 								newTable.AddCell(cate2);
 								string prim = "1ro - ", segun = "2do - ", terc = "3ro - ";
 								string primMujer = "1ro - ", segunMujer = "2do - ", tercMujer = "3ro - ";
@@ -514,28 +514,28 @@ namespace Talrolor.ViewModels {
 								// which is half of the 12 columns. Adding the male cell then the
 								// female cell therefore places them side by side on one row.
 								PdfPCell prm = new PdfPCell(new Phrase(prim)) { Colspan = 5 };
-								prm.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								prm.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(prm);
 								PdfPCell pMjr = new PdfPCell(new Phrase(primMujer)) { Colspan = 5 };
-								pMjr.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								pMjr.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(pMjr);
 								PdfPCell sgn = new PdfPCell(new Phrase(segun)) { Colspan = 5 };
-								sgn.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								sgn.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(sgn);
 								PdfPCell sgnMjr = new PdfPCell(new Phrase(segunMujer)) { Colspan = 5 };
-								sgnMjr.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								sgnMjr.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(sgnMjr);
 								PdfPCell trcr = new PdfPCell(new Phrase(terc)) { Colspan = 5 };
-								trcr.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								trcr.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(trcr);
 								PdfPCell trcrMjr = new PdfPCell(new Phrase(tercMujer)) { Colspan = 5 };
-								trcrMjr.Border = 0;
-								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = 0 });
+								trcrMjr.Border = Rectangle.NO_BORDER;
+								newTable.AddCell(new PdfPCell() { Colspan = 1, Border = Rectangle.NO_BORDER });
 								newTable.AddCell(trcrMjr);
 							}
 						}
@@ -593,9 +593,9 @@ namespace Talrolor.ViewModels {
 				// land there.
 				general = new TabInfo { Descripcion = "General", show = false };
 				Tabs.Add(general);
-				TabInfo todasFem = new TabInfo { Descripcion = "Todas", show = false };
-				general.Inner.Add(todasFem);
-				subTabs.Add(todasFem);
+				TabInfo todas = new TabInfo { Descripcion = "Todas", show = false };
+				general.Inner.Add(todas);
+				subTabs.Add(todas);
 			} else {
 				for(int i = 0; i < subTabs.Count; i++) { subTabs[i].Numeros.Clear(); }
 			}
@@ -652,8 +652,8 @@ namespace Talrolor.ViewModels {
 			// FechaInicio. Formatting with hh:mm:ss keeps whole seconds and only the hours
 			// component, so any full days are dropped.
 			if(eventoKms.KmStatus == 1) {
-				TimeSpan test = DateTime.Now - eventoKms.FechaInicio;
-				eventoKms.Timer.Timer = TimeSpan.Parse(test.ToString(@"hh\:mm\:ss"));
+				TimeSpan elapsed = DateTime.Now - eventoKms.FechaInicio;
+				eventoKms.Timer.Timer = TimeSpan.Parse(elapsed.ToString(@"hh\:mm\:ss"));
 				eventoKms.Timer.Start();
 			}
 			// For a finished distance (status 2), the clock shows the stored final time and is not
@@ -787,12 +787,12 @@ namespace Talrolor.ViewModels {
 				ServerResponse response = app.Route(Routes.UndoPosition, new List<object> { eventID, numero });
 				if(response.isError) { MessageBox.Show(response.errorMessage); return; }
 				if(response.items.Count == 0) return;
-				EventoNumeroWrapper lista = response.items[0] as EventoNumeroWrapper;
+				EventoNumeroWrapper corredor = response.items[0] as EventoNumeroWrapper;
 				// Both the event details and the runner list are reloaded so that the timers and
 				// the podiums reflect the change.
 				updateEventInfo(); GetNumeroListFromDB();
 				RunnerStr = "";
-				MessageBox.Show("Se ha borrado la posición y el tiempo del corredor número " + lista.EventoNumero.Numero);
+				MessageBox.Show("Se ha borrado la posición y el tiempo del corredor número " + corredor.EventoNumero.Numero);
 			});
 			nT.Start();
 		}
@@ -839,10 +839,10 @@ namespace Talrolor.ViewModels {
 				ServerResponse response = app.Route(Routes.SavePosition, new List<object> { eventID, numero });
 				if(response.isError) { MessageBox.Show(response.errorMessage); return; }
 				if(response.items.Count == 0) return;
-				EventoNumeroWrapper lista = response.items[0] as EventoNumeroWrapper;
+				EventoNumeroWrapper corredor = response.items[0] as EventoNumeroWrapper;
 				updateEventInfo(); GetNumeroListFromDB();
 				RunnerStr = "";
-				MessageBox.Show(lista.Person.NombreApellido + "\n" + "Registrado" + "\n" + "Pos: " + lista.EventoNumero.Pos + "\n" + "Tiempo: " + lista.EventoNumero.Tiempo.ToString() + "\n" + "Categoría: " + lista.Categoria.Description);
+				MessageBox.Show(corredor.Person.NombreApellido + "\n" + "Registrado" + "\n" + "Pos: " + corredor.EventoNumero.Pos + "\n" + "Tiempo: " + corredor.EventoNumero.Tiempo.ToString() + "\n" + "Categoría: " + corredor.Categoria.Description);
 			});
 			nT.Start();
 		}
@@ -877,16 +877,16 @@ namespace Talrolor.ViewModels {
 					Parciales.Clear();
 					if(response.isError) { MessageBox.Show(response.errorMessage); return; }
 					if(response.items.Count == 0) return;
-					EventoNumeroWrapper lista = response.items[0] as EventoNumeroWrapper;
-					List<Parcial> llistaParciales = response.items[1] as List<Parcial>;
+					EventoNumeroWrapper corredor = response.items[0] as EventoNumeroWrapper;
+					List<Parcial> parciales = response.items[1] as List<Parcial>;
 					ShowRunnerStr = "";
-					CurrentShow = lista;
+					CurrentShow = corredor;
 					// Switches the shown panel to the runner view. ShowRelojes sets 2 and ShowPos
 					// sets 0.
 					if(CurrentShow != null) { ShowTabs_Pos = 1; }
-					if(llistaParciales != null) {
-						for(int i = 0; i < llistaParciales.Count; i++) {
-							Parciales.Add(llistaParciales[i]);
+					if(parciales != null) {
+						for(int i = 0; i < parciales.Count; i++) {
+							Parciales.Add(parciales[i]);
 						}
 					}
 				});
