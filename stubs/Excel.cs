@@ -76,16 +76,6 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public Range Cells => new Range(hoja, hoja.Range(1, 1, XLHelper.MaxRowNumber, XLHelper.MaxColumnNumber));
-
-        public Range get_Range(object Cell1, object Cell2)
-        {
-            return new Range(hoja, hoja.Range(Direccion(Cell1), Direccion(Cell2)));
-        }
-
-        private static string Direccion(object celda)
-        {
-            return celda is Range rango ? rango.Direccion : celda.ToString();
-        }
     }
 
     public class Range
@@ -98,8 +88,6 @@ namespace Microsoft.Office.Interop.Excel
             this.hoja = hoja;
             this.rango = rango;
         }
-
-        internal string Direccion => rango.FirstCell().Address.ToString();
 
         private IXLCell Celda => rango.FirstCell();
 

@@ -32,11 +32,10 @@ namespace Talrolor.ViewModels.Ambs
 
             ws = workbook.Worksheets[1];
             var lastCell = ws.Cells.SpecialCells(Excel.XlCellType.xlCellTypeLastCell);
-            var wsContent = ws.get_Range("A1", lastCell);
 
             var lastRow = lastCell.Row;
             // Strips every non-digit, so "10K" in the distance column parses as 10.
-            var nameOnly = new System.Text.RegularExpressions.Regex("[^\\d]");
+            var digitsOnly = new System.Text.RegularExpressions.Regex("[^\\d]");
             var digitsOnlyAndHyphen = new System.Text.RegularExpressions.Regex(@"[^\d\-]");
             for (var i = 2; i <= lastRow; i++)
             {
@@ -45,8 +44,8 @@ namespace Talrolor.ViewModels.Ambs
                 // Appending "" turns an empty cell's null into an empty string, so TryParse gets
                 // text.
                 Int32.TryParse(ws.Cells[i, 1].Value + "", out int num);
-                Int32.TryParse(nameOnly.Replace(ws.Cells[i,2].Value + "",  "" ), out int dst);
-                Int32.TryParse(nameOnly.Replace(ws.Cells[i, 7].Value + "", ""), out int doc);
+                Int32.TryParse(digitsOnly.Replace(ws.Cells[i,2].Value + "",  "" ), out int dst);
+                Int32.TryParse(digitsOnly.Replace(ws.Cells[i, 7].Value + "", ""), out int doc);
 
                 // Uses the cell's displayed Text, not its Value, so the date must appear exactly
                 // as dd/MM/yyyy. For example, "05/03/1990" parses and "5/3/1990" does not.
@@ -54,7 +53,7 @@ namespace Talrolor.ViewModels.Ambs
 
                 Console.WriteLine("NAC  " + dob.ToShortDateString());
 
-                ExcelRowsInfo rowList = new ExcelRowsInfo
+                ExcelRowsInfo row = new ExcelRowsInfo
                 {
                     numero = num,
                     distancia = dst,
@@ -69,7 +68,7 @@ namespace Talrolor.ViewModels.Ambs
                     origen = (ws.Cells[i, 14].Value + ""),
                     equipo = (ws.Cells[i, 15].Value + "")
                 };
-                list.Add(rowList);
+                list.Add(row);
             }
             workbook.Close();
 
