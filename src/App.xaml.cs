@@ -23,7 +23,7 @@ namespace Talrolor
         {
             // Constructing App is enough: the constructor calls Run, which blocks until the main
             // window closes.
-            App theApp = new App();
+            new App();
         }
         public App()
         {

@@ -32,8 +32,8 @@ namespace Talrolor.Classes
             server = new ServerApp();
             //Trae la lista de ciudades
 
-            Thread _thread03 = new Thread(GetCitiesList);
-            _thread03.Start();
+            Thread citiesThread = new Thread(GetCitiesList);
+            citiesThread.Start();
             
             //Instanciamos las listas
             RenewPersonList();
@@ -61,7 +61,7 @@ namespace Talrolor.Classes
                 handler(this, EventArgs.Empty);
         }
 
-        public void TriggerDondeCheckingForUpdates(String text)
+        public void TriggerDoneCheckingForUpdates(String text)
         {
             this.updateCheckDescription = text;
             
@@ -154,7 +154,7 @@ namespace Talrolor.Classes
         public void RenewPersonList()
         {
 
-            Thread _thread01 = new Thread(() =>
+            Thread personsThread = new Thread(() =>
             {
 
                 var response = Route(Routes.personas_getAll_All);
@@ -177,7 +177,7 @@ namespace Talrolor.Classes
 
 
             });
-            _thread01.Start();
+            personsThread.Start();
         }
 
   

@@ -20,8 +20,7 @@ namespace Talrolor.ViewModels
 
         public MainVM(ClientApp a_app) : base(a_app)
         {
-            DateTime _now = DateTime.Now;
-            CurrentDateStr = _now.ToShortDateString();
+            CurrentDateStr = DateTime.Now.ToShortDateString();
         }
 
         public double Opacity { get=>_Opacity; set {

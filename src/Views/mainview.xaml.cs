@@ -65,7 +65,7 @@ namespace Talrolor.Views
                     control.DataContext = vm;
                     break;
                 case views.ABM:
-                    ABMData data = GetABMTypeDate(type);
+                    ABMData data = GetABMTypeData(type);
                     control = new UserControls.ABMuserControl();
                     control.DataContext = vm;
                     ((UserControls.ABMuserControl)control).ListenToEvents();
@@ -95,7 +95,7 @@ namespace Talrolor.Views
         /// Only city and Person fill in routes; other types return an ABMData with defaults. City
         /// sets no insert, update or delete route and no getNew.
         /// </summary>
-        private ABMData GetABMTypeDate(ABMTypes type)
+        private ABMData GetABMTypeData(ABMTypes type)
         {
             ABMData data = new ABMData();
             switch (type)

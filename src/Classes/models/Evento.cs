@@ -31,8 +31,7 @@ namespace Talrolor.Classes.models
             {
                 try
                 {
-                    DateTime p = Fecha;
-                    return p.ToShortDateString();
+                    return Fecha.ToShortDateString();
                 }
                 catch (Exception)
                 {

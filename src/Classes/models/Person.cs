@@ -111,8 +111,7 @@ namespace Talrolor.Classes.models
         /// </summary>
         public static int CalculateAge(DateTime dateOfBirth)
         {
-            int age = 0;
-            age = DateTime.Now.Year - dateOfBirth.Year;
+            int age = DateTime.Now.Year - dateOfBirth.Year;
             if (DateTime.Now.Date < dateOfBirth.Date.AddYears(age))
                 age = age - 1;
 

@@ -48,8 +48,7 @@ namespace Talrolor.Classes.models
         /// </summary>
         private void OnSecondPassed(object sender, ElapsedEventArgs e)
         {
-            TimeSpan incremental = TimeSpan.FromSeconds(1);
-              Timer = Timer.Add(incremental);
+            Timer = Timer.Add(TimeSpan.FromSeconds(1));
         }
 
         private SolidColorBrush _background = Brushes.Black;

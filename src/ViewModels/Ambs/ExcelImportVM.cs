@@ -34,7 +34,6 @@ namespace Talrolor.ViewModels.Ambs
         public ExcelImportVM(ClientApp a_app) : base(a_app)
         {
             currentEvent = new Evento();
-            currentEvent = new Evento();
             currentEvent.Fecha = DateTime.Now;
             currentEvent.Abierto = true;
         }
